@@ -5,6 +5,7 @@ using System.Web.UI.WebControls;
 using System.Configuration;
 using System.Data;
 using System.Data.SqlClient;
+using BusinessLogicLayer;
 
 public partial class management_ArbFinalSettlementCom : System.Web.UI.Page
 {

@@ -14,7 +14,7 @@
             <tr><td>New password</td><td><asp:TextBox ID="TxtNewPassword" runat="server" TextMode="Password" />
                 <asp:RequiredFieldValidator ID="reqNew" runat="server" ControlToValidate="TxtNewPassword" ErrorMessage="Enter the new password" /></td></tr>
             <tr><td>Confirm password</td><td><asp:TextBox ID="TxtConfirmPassword" runat="server" TextMode="Password" />
-                <asp:CompareValidator ID="cmpConfirm" runat="server" ControlToValidate="TxtConfirmPassword" ControlToCompare="TxtNewPassword" ErrorMessage="The passwords do not match" /></td></tr>
+                <asp:CompareValidator ID="cmpConfirm" runat="server" ControlToValidate="TxtNewPassword" ControlToCompare="TxtConfirmPassword" ErrorMessage="The passwords do not match" /></td></tr>
             <tr><td></td><td><asp:Button ID="BtnSave" runat="server" Text="Save" OnClick="BtnSave_Click" /></td></tr>
         </table>
     </form>

@@ -6,6 +6,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
+using BusinessLogicLayer;
 
 public partial class management_ChangeOtherUserPassword : System.Web.UI.Page
 {

@@ -19,10 +19,7 @@ using System.Web.Configuration;
 
 using System.IO;
 
-using EntityLayer;
-
 using BusinessLogicLayer;
-using BusinessLogicLayer.ProductGrouping;
 
 using DevExpress.Web.ASPxEditors;
 using DevExpress.Web.ASPxGridView;

@@ -15,8 +15,6 @@ using System.Text;
 using DevExpress.Web.ASPxGridView;
 using BusinessLogicLayer;
 using DevExpress.Web.ASPxEditors;
-using DevExpress.Web.ASPxClasses;
-using DevExpress.Web.ASPxPopupControl;
 #endregion NameSpaces
 
 public partial class management_subbrkgsetup2 : System.Web.UI.Page

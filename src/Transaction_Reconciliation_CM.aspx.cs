@@ -9,6 +9,7 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using DevExpress.Web.ASPxTabControl;
 using DevExpress.Web.ASPxGridView;
+using BusinessLogicLayer;
 
 public partial class management_Transaction_Reconciliation_CM : System.Web.UI.Page
 {

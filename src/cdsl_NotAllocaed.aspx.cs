@@ -7,6 +7,7 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using DevExpress.Web.ASPxGridView.Export;
+using BusinessLogicLayer;
 
 public partial class management_cdsl_NotAllocaed : System.Web.UI.Page
 {

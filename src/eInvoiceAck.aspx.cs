@@ -9,6 +9,7 @@ using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using DevExpress.Web.ASPxGridView;
 using System.IO;
+using BusinessLogicLayer;
 
 public partial class management_Import_eInvoiceAck : System.Web.UI.Page
 {

@@ -7,6 +7,7 @@ using System.Web.Security;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
+using BusinessLogicLayer;
 
 public partial class management_frmNsdlClients_Groups : System.Web.UI.Page
 {
