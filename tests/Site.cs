@@ -75,7 +75,7 @@ public class Site
     // Signs in through the sign-in stand-in and lands on the given page.
     public string SignIn(string login, string password, string page)
     {
-        Get(page);
+        Get("stubs/SignIn.aspx?ReturnUrl=" + System.Uri.EscapeDataString("/" + page));
         return PostBack("", new() { ["txtLogin"] = login, ["txtPassword"] = password, ["btnSignIn"] = "Sign in" });
     }
 
