@@ -6,6 +6,8 @@ set -e
 cd "$(dirname "$0")"
 ROOT=$PWD
 mkdir -p run
+exec 9>run/start.lock
+flock 9
 stop() {
   for p in nginx fastcgi sqlserver; do
     [ -f run/$p.pid ] && kill "$(cat run/$p.pid)" 2>/dev/null || true

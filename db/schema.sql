@@ -56,13 +56,14 @@ CREATE TABLE Master_CDSLISIN (
     CDSLISIN_ShortName varchar(50)
 );
 
--- NSDL client (beneficiary) accounts: the known accounts that the NSDL demat transaction
--- reconciliation (sp_Import_NsdlDematTransactions_Rec, Transaction_Reconciliation_CM) checks against.
+-- NSDL clients (beneficiary accounts of a DP): listed by the NsdlClients start page, and the known
+-- accounts that the NSDL demat transaction reconciliation (sp_Import_NsdlDematTransactions_Rec,
+-- Transaction_Reconciliation_CM) checks against.
 CREATE TABLE Master_NSDLClients (
-    NSDLClients_DPID varchar(8) NOT NULL,
-    NSDLClients_BenAccountID varchar(8) NOT NULL,
-    NSDLClients_Name varchar(100),
-    PRIMARY KEY (NSDLClients_DPID, NSDLClients_BenAccountID)
+    NSDLClients_InternalID varchar(20),
+    NSDLClients_DPID varchar(8),
+    NSDLClients_BenAccountID varchar(16),
+    NSDLClients_Name varchar(100)
 );
 
 -- Sub-brokerage setups (Subbrkgsetup2): one row per setup of a client (contact id) in a company
@@ -76,13 +77,8 @@ CREATE TABLE config_subbrokeragemain (
     subbrokeragemain_CreateDateTime datetime
 );
 
--- NSDL clients (NsdlClients start page) and the groups a contact belongs to, one per group type
--- (frmNsdlClients_Groups). grp_contactId is the user's segment id followed by the internal id.
-CREATE TABLE Master_NSDLClients (
-    NSDLClients_InternalID varchar(20) PRIMARY KEY,
-    NSDLClients_BenAccountID varchar(16),
-    NSDLClients_Name varchar(100)
-);
+-- The groups a contact belongs to, one per group type (frmNsdlClients_Groups). grp_contactId is
+-- the user's segment id followed by the internal id.
 CREATE TABLE tbl_master_groupMaster (
     gpm_id int PRIMARY KEY,
     gpm_type varchar(50),

@@ -18,9 +18,6 @@ public partial class management_ArbFinalSettlementCom : System.Web.UI.Page
         if (!Page.IsPostBack)
         {
             SettlementCycle();
-            // This is the running total of other adjustments across rows. It is kept in ViewState
-            // between postbacks and set to zero only on first load.
-            ViewState["OtherAdj"] = 0;
         }
     }
 
@@ -128,10 +125,10 @@ public partial class management_ArbFinalSettlementCom : System.Web.UI.Page
         Label lblCfPl = (Label)GridFinalSettlement.Rows[NRow - 2].FindControl("lblCfPl");
         TextBox txtOtherAddj = ((TextBox)GridFinalSettlement.Rows[NRow - 2].FindControl("txtOtherAddj"));
 
-        // The settled amount is accepted only when its magnitude is at most the row's current
-        // carried-forward amount. That amount already reflects earlier edits. Otherwise the
-        // settled amount is reset to 0. Both texts must parse as decimals.
-        if (Math.Abs(Convert.ToDecimal(lblCfPl.Text)) >= Math.Abs(Convert.ToDecimal(txtSettelPL.Text)))
+        // The settled amount is accepted only when its magnitude is at most the row's amount
+        // before settlement (net - shared + other adjustment). Otherwise the settled amount is
+        // reset to 0. The texts must parse as decimals.
+        if (Math.Abs(Convert.ToDecimal(lblNetPl.Text) - Convert.ToDecimal(lblSharedPl.Text) + Convert.ToDecimal(txtOtherAddj.Text)) >= Math.Abs(Convert.ToDecimal(txtSettelPL.Text)))
         {
             string ClientIDN = null;
             // Builds the same field's ID in the next row: ctl05 gives ctl06, ctl09 gives ctl10,
@@ -158,9 +155,12 @@ public partial class management_ArbFinalSettlementCom : System.Web.UI.Page
 
     protected void btnProcessing2_Click(object sender, EventArgs e)
     {
-        // Saving is refused until the other adjustments entered across rows total zero, for
+        // Saving is refused until the rows' current other adjustments total zero, for
         // example +100 on one row and -100 on another.
-        if (Convert.ToDecimal((ViewState["OtherAdj"]).ToString().Trim()) != 0)
+        decimal OtherAdj = 0;
+        foreach (GridViewRow gRow in GridFinalSettlement.Rows)
+            OtherAdj += Convert.ToDecimal(((TextBox)gRow.FindControl("txtOtherAddj")).Text);
+        if (OtherAdj != 0)
         {
             ScriptManager.RegisterStartupScript(this, GetType(), "fnAlert", "fnAlert('6','1');", true);
             return;
@@ -247,9 +247,6 @@ public partial class management_ArbFinalSettlementCom : System.Web.UI.Page
         Label lblSharedPl = (Label)GridFinalSettlement.Rows[NRow - 2].FindControl("lblSharedPl");
         Label lblCfPl = (Label)GridFinalSettlement.Rows[NRow - 2].FindControl("lblCfPl");
         TextBox txtOtherAddj = ((TextBox)GridFinalSettlement.Rows[NRow - 2].FindControl("txtOtherAddj"));
-        // Each change adds the box's whole new value to the running total. The value it replaces
-        // is not subtracted.
-        ViewState["OtherAdj"] = Convert.ToDecimal((ViewState["OtherAdj"]).ToString().Trim()) + Convert.ToDecimal(txtOtherAddj.Text);
         string ClientIDN = null;
         if (Convert.ToInt32(b.Substring(3, 1)) == 0 && NRow + 1 < 10)
         {
