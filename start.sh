@@ -21,12 +21,12 @@ dotnet build stubs/DevExpress -c Release -v q -nologo
 dotnet build stubs/SqlServer -c Release -v q -nologo -o run/sqlserver
 mkdir -p /tmp/crm-sqlupload ExportFiles/Upload ExportFiles/ServerDebugging
 sqlfiles=(); for f in "$@"; do sqlfiles+=("$(readlink -f "$f")"); done
-dotnet run/sqlserver/SqlServer.dll 1433 "${sqlfiles[@]}" > run/sqlserver.log 2>&1 &
+dotnet run/sqlserver/SqlServer.dll 1433 "${sqlfiles[@]}" > run/sqlserver.log 2>&1 9>&- &
 echo $! > run/sqlserver.pid
 export MONO_IOMAP=all
-fastcgi-mono-server4 /applications=/:"$ROOT" /socket=tcp:127.0.0.1:9001 > run/fastcgi.log 2>&1 &
+fastcgi-mono-server4 /applications=/:"$ROOT" /socket=tcp:127.0.0.1:9001 > run/fastcgi.log 2>&1 9>&- &
 echo $! > run/fastcgi.pid
-nginx -p "$ROOT" -c conf/nginx.conf &
+nginx -p "$ROOT" -c conf/nginx.conf 9>&- &
 echo $! > run/nginx.pid
 for i in $(seq 60); do
   grep -q listening run/sqlserver.log 2>/dev/null && curl -s -o /dev/null http://127.0.0.1:8080/ && break

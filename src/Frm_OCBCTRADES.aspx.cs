@@ -37,7 +37,7 @@ public partial class management_Frm_OCBCTRADES : System.Web.UI.Page
       public string[] InputName = new string[8];
       public string[] InputType = new string[8];
       public string[] InputValue = new string[8];
-      Converter oconverter = new Converter();
+      BusinessLogicLayer.Converter oconverter = new BusinessLogicLayer.Converter();
       string OutPut;
       string path = "";
       string[] arrobj = new string[2];
@@ -161,7 +161,7 @@ public partial class management_Frm_OCBCTRADES : System.Web.UI.Page
                       {
                           string TimeString = dbengine.GetDate().ToString("yyyyMMddHHmmss");
                           string ExportFileName = "../ExportFiles/ServerDebugging/" + "Import_Galaxy_Trades" + TimeString + ".txt";
-                          oGenericMethod.WriteFile(oGenericStoreProcedure.PrepareExecuteSpContent(InputName, "Import_Galaxy_Trades"), ExportFileName, false);
+                          oGenericMethod.WriteFile(oGenericStoreProcedure.PrepareExecuteSpContent(InputName, spName), ExportFileName, false);
                       }
                       if (delete == "N")
                       {
