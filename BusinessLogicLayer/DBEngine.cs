@@ -103,6 +103,27 @@ namespace BusinessLogicLayer
             context.Response.End();
         }
 
+        // Records a report mail to the contact's e-mail address in tbl_trans_outMail (the mailer
+        // sends from there); false when the contact has no address.
+        public bool SendReportSt(string html, string contactId, string date, string subject)
+        {
+            using (SqlConnection con = new SqlConnection(connectionString))
+            using (SqlCommand cmd = new SqlCommand("select top 1 eml_email from tbl_master_email where eml_cntId = @id and eml_email <> ''", con))
+            {
+                cmd.Parameters.AddWithValue("@id", contactId);
+                con.Open();
+                string to = Convert.ToString(cmd.ExecuteScalar());
+                if (to == "")
+                    return false;
+                cmd.CommandText = "insert into tbl_trans_outMail (om_contactId, om_to, om_subject, om_body, om_reportDate, om_createDate) values (@id, @to, @subject, @body, @date, getdate())";
+                cmd.Parameters.AddWithValue("@to", to);
+                cmd.Parameters.AddWithValue("@subject", subject);
+                cmd.Parameters.AddWithValue("@body", html);
+                cmd.Parameters.AddWithValue("@date", date);
+                return cmd.ExecuteNonQuery() > 0;
+            }
+        }
+
         static string Select(string table, string fields, string where, string orderBy)
         {
             string sql = "select " + fields + " from " + table;

@@ -1929,7 +1929,7 @@ public partial class Reports_MarginStocksIORegister : System.Web.UI.Page, System
                     ScriptManager.RegisterStartupScript(this, this.GetType(), "JScript20", "SendmailFilter();", true);
                     cmbclient.SelectedIndex = CurrentPage;
                     string dateDisplay = oconverter.ArrangeDate2(dtFor.Value.ToString());
-                    ScriptManager.RegisterStartupScript(this, this.GetType(), "DISPLAY12", "DISPLAY('" + dateDisplay + "');", true);
+                    ScriptManager.RegisterStartupScript(this, this.GetType(), "DISPLAY12", "Display('" + dateDisplay + "');", true);
                     ScriptManager.RegisterStartupScript(this, this.GetType(), "JScript14", "MailsendT();", true);
                 }
                 else
@@ -1937,8 +1937,8 @@ public partial class Reports_MarginStocksIORegister : System.Web.UI.Page, System
                     ScriptManager.RegisterStartupScript(this, this.GetType(), "JScript19", "SendmailFilter();", true);
                     cmbclient.SelectedIndex = CurrentPage;
                     string dateDisplay = oconverter.ArrangeDate2(dtFor.Value.ToString());
-                    ScriptManager.RegisterStartupScript(this, this.GetType(), "DISPLAY26", "DISPLAY('" + dateDisplay + "');", true);
-                    ScriptManager.RegisterStartupScript(this, this.GetType(), "JScript19", "MailsendF();", true);
+                    ScriptManager.RegisterStartupScript(this, this.GetType(), "DISPLAY26", "Display('" + dateDisplay + "');", true);
+                    ScriptManager.RegisterStartupScript(this, this.GetType(), "JScript21", "MailsendF();", true);
                 }
             }
             else
@@ -1967,7 +1967,7 @@ public partial class Reports_MarginStocksIORegister : System.Web.UI.Page, System
                     {
                         ScriptManager.RegisterStartupScript(this, this.GetType(), "JScript20", "SendmailFilter();", true);
                         string dateDisplay = oconverter.ArrangeDate2(dtFor.Value.ToString());
-                        ScriptManager.RegisterStartupScript(this, this.GetType(), "DISPLAY12", "DISPLAY('" + dateDisplay + "');", true);
+                        ScriptManager.RegisterStartupScript(this, this.GetType(), "DISPLAY12", "Display('" + dateDisplay + "');", true);
                         cmbclient.SelectedIndex = CurrentPage;
                         ScriptManager.RegisterStartupScript(this, this.GetType(), "Script05", "MailsendT();", true);
                     }
@@ -1975,7 +1975,7 @@ public partial class Reports_MarginStocksIORegister : System.Web.UI.Page, System
                     {
                         ScriptManager.RegisterStartupScript(this, this.GetType(), "JScript19", "SendmailFilter();", true);
                         string dateDisplay = oconverter.ArrangeDate2(dtFor.Value.ToString());
-                        ScriptManager.RegisterStartupScript(this, this.GetType(), "DISPLAY26", "DISPLAY('" + dateDisplay + "');", true);
+                        ScriptManager.RegisterStartupScript(this, this.GetType(), "DISPLAY26", "Display('" + dateDisplay + "');", true);
                         cmbclient.SelectedIndex = CurrentPage;
                         ScriptManager.RegisterStartupScript(this, this.GetType(), "Script01", "MailsendF();", true);
                     }
