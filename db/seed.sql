@@ -4,4 +4,6 @@ INSERT INTO tbl_master_groupPageRights VALUES
  (1, 'ArbFinalSettlementCom.aspx'), (1, 'ChangeOtherUserPassword.aspx'), (1, 'Frm_OCBCTRADES.aspx'),
  (1, 'ISINPopUp.aspx'), (1, 'MarginStocksIORegister.aspx'), (1, 'Subbrkgsetup2.aspx'),
  (1, 'Transaction_Reconciliation_CM.aspx'), (1, 'ViewFile.aspx'), (1, 'billprintpopup.aspx'),
- (1, 'cdsl_NotAllocaed.aspx'), (1, 'eInvoiceAck.aspx'), (1, 'frmNsdlClients_Groups.aspx');
+ (1, 'cdsl_NotAllocaed.aspx'), (1, 'eInvoiceAck.aspx'), (1, 'frmNsdlClients_Groups.aspx'),
+ (1, 'NsdlClients.aspx');
+INSERT INTO tbl_master_company VALUES ('COR0000001', 'Demo Broking Ltd');
