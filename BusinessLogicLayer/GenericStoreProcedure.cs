@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Configuration;
 using System.Data;
 using System.Data.SqlClient;
@@ -25,17 +26,13 @@ namespace BusinessLogicLayer
             {
                 cmd.CommandType = CommandType.StoredProcedure;
                 cmd.CommandTimeout = 0;
-                foreach (string entry in parameters)
+                foreach (string[] p in Entries(parameters))
                 {
-                    if (string.IsNullOrWhiteSpace(entry)) continue;
-                    string name, value;
-                    ParamDBType type;
-                    int size;
-                    Split(entry, out name, out type, out size, out value);
+                    ParamDBType type = (ParamDBType)Enum.Parse(typeof(ParamDBType), p[1]);
                     if (type == ParamDBType.DBDate)
-                        cmd.Parameters.Add("@" + name, SqlDbType.DateTime).Value = DateTime.Parse(value, CultureInfo.InvariantCulture);
+                        cmd.Parameters.Add("@" + p[0], SqlDbType.DateTime).Value = DateTime.Parse(p[3], CultureInfo.InvariantCulture);
                     else
-                        cmd.Parameters.Add("@" + name, type == ParamDBType.String ? SqlDbType.NVarChar : SqlDbType.VarChar, size).Value = value;
+                        cmd.Parameters.Add("@" + p[0], type == ParamDBType.String ? SqlDbType.NVarChar : SqlDbType.VarChar, int.Parse(p[2])).Value = p[3];
                 }
                 da.Fill(ds);
             }
@@ -47,26 +44,23 @@ namespace BusinessLogicLayer
         {
             StringBuilder sb = new StringBuilder("EXEC " + spName);
             string comma = " ";
-            foreach (string entry in parameters)
+            foreach (string[] p in Entries(parameters))
             {
-                if (string.IsNullOrWhiteSpace(entry)) continue;
-                string name, value;
-                ParamDBType type;
-                int size;
-                Split(entry, out name, out type, out size, out value);
-                sb.Append(comma + "@" + name + "='" + value.Replace("'", "''") + "'");
+                sb.Append(comma + "@" + p[0] + "='" + p[3].Replace("'", "''") + "'");
                 comma = ", ";
             }
             return sb.ToString();
         }
 
-        static void Split(string entry, out string name, out ParamDBType type, out int size, out string value)
+        // Name, type, size and value of each entry that is not null or blank.
+        static IEnumerable<string[]> Entries(string[] parameters)
         {
-            string[] parts = entry.Split('|');
-            name = parts[0];
-            type = (ParamDBType)Enum.Parse(typeof(ParamDBType), parts[1]);
-            size = int.Parse(parts[2]);
-            value = string.Join("|", parts, 3, parts.Length - 4);
+            foreach (string entry in parameters)
+            {
+                if (string.IsNullOrWhiteSpace(entry)) continue;
+                string[] parts = entry.Split('|');
+                yield return new[] { parts[0], parts[1], parts[2], string.Join("|", parts, 3, parts.Length - 4) };
+            }
         }
     }
 }
