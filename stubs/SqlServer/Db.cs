@@ -104,7 +104,13 @@ public class Db
     }
     public int Exec(string sql, params (string, object)[] args)
     {
-        lock (Lock) { textCols = null; using var cmd = Command(sql, args); return cmd.ExecuteNonQuery(); }
+        lock (Lock)
+        {
+            if (System.Text.RegularExpressions.Regex.IsMatch(sql, @"^\s*(create|alter|drop)\s+table\b", System.Text.RegularExpressions.RegexOptions.IgnoreCase))
+                textCols = null; // a table's columns changed: TextColumns reads them again
+            using var cmd = Command(sql, args);
+            return cmd.ExecuteNonQuery();
+        }
     }
     public object Scalar(string sql, params (string, object)[] args)
     {
