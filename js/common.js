@@ -1,5 +1,6 @@
 // The pages' shared client script: sign-off, fitting a framed page, and the suggestion lists
-// that fill a text box and its "<box id>_hidden" field from src/List.ashx.
+// that fill a text box and its "<box id>_hidden" field from src/List.ashx; typing another text
+// empties that field until an item is picked again.
 var siteRoot = document.currentScript.src.replace(/js\/common\.js.*$/, '');
 
 function SignOff() {
@@ -12,6 +13,8 @@ function height() {
 
 function showList(box, type, extra, e) {
     if (e && (e.keyCode == 13 || e.keyCode == 27)) return;
+    var hidden = document.getElementById(box.id + '_hidden');
+    if (hidden && box.value != (box.picked || box.defaultValue)) hidden.value = '';
     var old = document.getElementById(box.id + '_list');
     if (old) old.parentNode.removeChild(old);
     if (box.value.length < 1) return;
@@ -27,8 +30,7 @@ function showList(box, type, extra, e) {
             item.textContent = line.substring(at + 1);
             item.style.cursor = 'pointer';
             item.onclick = function () {
-                box.value = item.textContent;
-                var hidden = document.getElementById(box.id + '_hidden');
+                box.value = box.picked = item.textContent;
                 if (hidden) hidden.value = line.substring(0, at);
                 list.parentNode.removeChild(list);
             };

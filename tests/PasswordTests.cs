@@ -1,22 +1,46 @@
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using PuppeteerSharp;
 using Xunit;
 
 public class PasswordTests
 {
     const string Page = "src/ChangeOtherUserPassword.aspx";
 
+    // In headless Chromium, as a person would: picks user A from the list and saves, then types
+    // user B's login id without picking it and saves again: A keeps the first new password.
     [Fact]
-    public void A_user_picked_from_the_list_gets_the_new_password()
+    public async Task A_user_picked_from_the_list_gets_the_new_password_and_a_typed_one_not_picked_gets_none()
     {
-        var admin = new Site();
-        admin.SignIn("admin", "admin", Page);
-        string pick = admin.Get("src/List.ashx?type=user&q=pwus").Trim();
-        Assert.Equal("300|pwuser / Password User", pick);
-        admin.Get(Page);
-        admin.PostBack("", new() { ["txtLoginUser"] = "pwuser / Password User", ["txtLoginUser_hidden"] = "300",
-            ["TxtNewPassword"] = "fresh", ["TxtConfirmPassword"] = "fresh", ["BtnSave"] = "Save" });
-        Assert.Contains("alert('Changed Successfully !!')", admin.Html);
+        await using var browser = await Puppeteer.LaunchAsync(new LaunchOptions { ExecutablePath = "/usr/bin/chromium", Headless = true,
+            Args = new[] { "--no-sandbox", "--disable-gpu", "--no-first-run", "--disable-background-networking", "--disable-component-update", "--disable-sync" } });
+        var page = await browser.NewPageAsync();
+        var alerts = new List<string>();
+        page.Dialog += async (_, e) => { alerts.Add(e.Dialog.Message); await e.Dialog.Accept(); };
+        await page.GoToAsync(Site.Root + "stubs/SignIn.aspx?ReturnUrl=" + System.Uri.EscapeDataString("/" + Page));
+        await page.TypeAsync("#txtLogin", "admin");
+        await page.TypeAsync("#txtPassword", "admin");
+        await Task.WhenAll(page.WaitForNavigationAsync(), page.ClickAsync("#btnSignIn"));
+        // Clicks the element itself: the lists of earlier keystrokes' answers may lie over it.
+        async Task Click(string selector) => await (await page.WaitForSelectorAsync(selector)).EvaluateFunctionAsync("e => e.click()");
+        async Task Save(string typed, string pick, string password)
+        {
+            await page.ClickAsync("#txtLoginUser", new PuppeteerSharp.Input.ClickOptions { Count = 3 });
+            await page.TypeAsync("#txtLoginUser", typed);
+            if (pick != null) await Click("#txtLoginUser_list ::-p-text(" + pick + ")");
+            await page.TypeAsync("#TxtNewPassword", password);
+            await page.TypeAsync("#TxtConfirmPassword", password);
+            await Task.WhenAll(page.WaitForNavigationAsync(), Click("#BtnSave"));
+        }
+        await Save("pwus", "pwuser / Password User", "fresh");
+        Assert.Equal("pwuser / Password User", await page.EvaluateExpressionAsync<string>("document.getElementById('txtLoginUser').value"));
+        Assert.Equal("300", await page.EvaluateExpressionAsync<string>("document.getElementById('txtLoginUser_hidden').value"));
+        await Save("pwother", null, "second");
+        Assert.Equal(new[] { "Changed Successfully !!", "Changed Successfully !!" }, alerts);
 
         Assert.Contains("Wrong login id or password.", new Site().SignIn("pwuser", "old", Page));
+        Assert.Contains("Wrong login id or password.", new Site().SignIn("pwuser", "second", Page));
+        Assert.Contains("Wrong login id or password.", new Site().SignIn("pwother", "second", Page));
         var user = new Site();
         user.SignIn("pwuser", "fresh", Page);
         Assert.EndsWith(Page, user.Url);
