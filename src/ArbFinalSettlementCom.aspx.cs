@@ -141,9 +141,6 @@ public partial class management_ArbFinalSettlementCom : System.Web.UI.Page
             {
                 ClientIDN = words[0].ToString() + '_' + b.Substring(0, 3) + (NRow + 1) + '_' + words[2].ToString();
             }
-            // Carried forward = net - shared - settled + other adjustment, for example 1000 - 200
-            // - 300 + 50 = 550.
-            lblCfPl.Text = Convert.ToString(Convert.ToDecimal(lblNetPl.Text) - Convert.ToDecimal(lblSharedPl.Text) - Convert.ToDecimal(txtSettelPL.Text) + Convert.ToDecimal(txtOtherAddj.Text));
             ScriptManager.RegisterStartupScript(this, GetType(), "fnAlert", "fnAlert('2','" + ClientIDN + "');", true);
         }
         else
@@ -151,6 +148,9 @@ public partial class management_ArbFinalSettlementCom : System.Web.UI.Page
             txtSettelPL.Text = Convert.ToString(Convert.ToDecimal(0));
             ScriptManager.RegisterStartupScript(this, GetType(), "fnAlert", "fnAlert('3','" + ClientIDC + "');", true);
         }
+        // Carried forward = net - shared - settled + other adjustment, for example 1000 - 200
+        // - 300 + 50 = 550.
+        lblCfPl.Text = Convert.ToString(Convert.ToDecimal(lblNetPl.Text) - Convert.ToDecimal(lblSharedPl.Text) - Convert.ToDecimal(txtSettelPL.Text) + Convert.ToDecimal(txtOtherAddj.Text));
     }
 
     protected void btnProcessing2_Click(object sender, EventArgs e)

@@ -67,7 +67,10 @@ public class ArbSettlementTests
         Assert.Equal("ARB001 ARBG1 200 1000 1200 200 1000 0 50 0", Row(site, 0));
         Enter(site, 0, "txtSettelPL", "1001");
         Assert.Contains("fnAlert('3','GridFinalSettlement_ctl02_txtSettelPL')", site.Html);
-        Assert.StartsWith("ARB001 ARBG1 200 1000 1200 200 0 ", Row(site, 0));
+        Assert.Equal("ARB001 ARBG1 200 1000 1200 200 0 1000 50 0", Row(site, 0));
+        Save(site);
+        Assert.Equal(1000.0, System.Convert.ToDouble(Site.Query("select AFS_CfPl from Trans_ArbFinalSettlement where AFS_CycleID=801 and AFS_ClientID='ARB001'").Single()[0]));
+        Generate(site, "2");
     }
 
     [Fact]
