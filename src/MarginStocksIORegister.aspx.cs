@@ -184,7 +184,7 @@ public partial class Reports_MarginStocksIORegister : System.Web.UI.Page, System
         }
         if (!IsPostBack)
         {
-            Scrip = null; Clients = null; Segment = null; Group = null; Branch = null;
+            Scrip = null; Clients = null; Segment = null; Group = null; Branch = null; SubClients = "";
             Page.ClientScript.RegisterStartupScript(GetType(), "JScript", "<script language='javascript'>Page_Load();</script>");
             date();
             fn_Segment();
@@ -270,6 +270,7 @@ public partial class Reports_MarginStocksIORegister : System.Web.UI.Page, System
         DataTable dtClients = new DataTable();
         if (rdbClientALL.Checked)
         {
+            Clients = null;
             if (ddlGroup.SelectedItem.Value.ToString() == "1")
             {
                 if (rdddlgrouptypeAll.Checked)
@@ -323,6 +324,7 @@ public partial class Reports_MarginStocksIORegister : System.Web.UI.Page, System
         }
         else if (radPOAClient.Checked)
         {
+            Clients = null;
             if (ddlGroup.SelectedItem.Value.ToString() == "1")
             {
                 if (rdddlgrouptypeAll.Checked)
@@ -1644,14 +1646,17 @@ public partial class Reports_MarginStocksIORegister : System.Web.UI.Page, System
                         alldataExport.Rows.Add(row);
 
                     }
-                    row = alldataExport.NewRow();
-                    row["Type"] = "Total";
-                    row["Value"] = oconverter.getFormattedvaluewithoriginalsign(Convert.ToDecimal(value1));
-                    alldataExport.Rows.Add(row);
-                    sale1 = sale1 + value1;
-                    value1 = new decimal(0);
                 }
             }
+            if (value1 != new decimal(0))
+            {
+                row = alldataExport.NewRow();
+                row["Type"] = "Total";
+                row["Value"] = oconverter.getFormattedvaluewithoriginalsign(Convert.ToDecimal(value1));
+                alldataExport.Rows.Add(row);
+            }
+            sale1 = sale1 + value1;
+            value1 = new decimal(0);
 
             if (chkdp.Checked)
             {
@@ -1766,12 +1771,15 @@ public partial class Reports_MarginStocksIORegister : System.Web.UI.Page, System
                         }
                         alldataExport.Rows.Add(row);
                     }
+                }
+                if (value1 != new decimal(0))
+                {
                     row = alldataExport.NewRow();
                     row["Type"] = "Total";
                     row["Value"] = oconverter.getFormattedvaluewithoriginalsign(Convert.ToDecimal(value1));
                     alldataExport.Rows.Add(row);
-                    sale1 = sale1 + value1;
                 }
+                sale1 = sale1 + value1;
             }
             if (chkledgerbaln.Checked)
             {

@@ -1,6 +1,9 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
+using NPOI.HSSF.UserModel;
 using Xunit;
 
 public class MarginStocksTests
@@ -46,15 +49,52 @@ public class MarginStocksTests
         Assert.Contains("2 of 2 Record.", site.Html);
     }
 
+    // Anil: stock, a pending sale, NSDL holdings; Bina: stock, a pending purchase, CDSL holdings.
     [Fact]
-    public void Excel_export_downloads_the_clients_rows()
+    public void Excel_export_downloads_the_clients_rows_with_the_screens_totals_and_net()
     {
-        var site = Show(All());
+        var fields = All();
+        fields["chkpur"] = "on";
+        var site = Show(fields);
+        string screen = site.Html;
+        site.PostBack("ASPxNext");
+        screen += site.Html;
         site.PostBack("ddlExport", new() { ["ddlExport"] = "E" });
         Assert.Equal("application/vnd.ms-excel", site.Response.Content.Headers.ContentType.MediaType);
         string text = Encoding.Latin1.GetString(site.Bytes);
         foreach (var cell in new[] { "Collateral Report[Client Wise] 15 Jun 2026", "Anil Kapoor", "7,920.00", "Bina Das", "12,345.60", "End Of Report" })
             Assert.Contains(cell, text);
+        var sheet = new HSSFWorkbook(new MemoryStream(site.Bytes)).GetSheetAt(0);
+        var totals = Enumerable.Range(0, sheet.LastRowNum + 1).Select(sheet.GetRow).Where(r => r?.GetCell(0)?.StringCellValue is "Total" or "NET")
+            .Select(r => r.GetCell(0).StringCellValue + ": " + r.GetCell(r.LastCellNum - 1).StringCellValue);
+        Assert.Equal("Total: 9,924.00|Total: -2,970.00|Total: 2,469.12|NET: 7,923.12|Total: 12,345.60|Total: 2,004.00|Total: 801.60|NET: 15,301.20", string.Join("|", totals));
+        var shown = Regex.Matches(screen, "<b>(Total|NET): </b>&nbsp;&nbsp;&nbsp;([^<]*)").Select(m => m.Groups[1].Value + ": " + m.Groups[2].Value);
+        Assert.Equal(string.Join("|", shown), string.Join("|", totals));
+    }
+
+    [Fact]
+    public void A_show_or_a_new_visit_does_not_carry_over_the_clients_or_mail_recipients_of_an_earlier_one()
+    {
+        int Officer() => Site.Query("select count(*) from tbl_trans_outMail where om_contactId = 'EMM0000901'").Select(r => System.Convert.ToInt32(r[0])).Single();
+        void Pick(Site site, string choice)
+        {
+            string page = site.Html;
+            site.PostBack("", new() { ["__CALLBACKID"] = "__Page", ["__CALLBACKPARAM"] = choice });
+            site.Html = page;
+        }
+        var site = Show(new());
+        Assert.Contains("1 of 2 Record.", site.Html);
+        Pick(site, "Group~901;Margin group");
+        site.PostBack("", new() { ["dtFor"] = "15-06-2026", ["ddlGroup"] = "1", ["gr"] = "rdddlgrouptypeSelected", ["btn_show"] = "Show" });
+        Assert.Contains("1 of 1 Record.", site.Html);
+        Assert.Contains("Bina Das", site.Html);
+
+        int officer = Officer();
+        Pick(site, "EM~EMM0000901;Margin Officer");
+        site.PostBack("", new() { ["mail"] = "rbClientUser", ["Button1"] = "Send mail" });
+        Assert.Equal(officer + 1, Officer());
+        Show(new()).PostBack("", new() { ["mail"] = "rbClientUser", ["Button1"] = "Send mail" });
+        Assert.Equal(officer + 1, Officer());
     }
 
     [Fact]

@@ -1,6 +1,6 @@
 -- Margin stocks collateral register tests (ids 900-999, clients CLM...): user 'margin' (segment
 -- NSE-CM, branches 901/902), two clients (only Anil has an e-mail address), an employee with
--- one, three scrips with closes, stock in the margin/holdback accounts, a pending sale, DP
+-- one, three scrips with closes, stock in the margin/holdback accounts, a pending sale (Anil) and purchase (Bina), DP
 -- holdings and ledger / cash margin entries. Report date 2026-06-15.
 INSERT INTO tbl_master_user VALUES (900, 'margin', 'Margin User', 'margin', 1, 'EMM0000901', 'COR0000001', '2026-2027', '1', '901', '1', '901,902');
 INSERT INTO tbl_master_Exchange VALUES ('EXM0000901', 'NSE'), ('EXM0000902', 'BSE');
@@ -19,7 +19,8 @@ INSERT INTO Trans_MarginStocks VALUES
  ('COR0000001', 901, 'CLM0000901', 901, 901, '2026-06-01', 100), ('COR0000001', 901, 'CLM0000901', 901, 901, '2026-06-05', -20),
  ('COR0000001', 902, 'CLM0000901', 902, 901, '2026-06-02', 10), ('COR0000001', 903, 'CLM0000901', 903, 901, '2026-06-02', 5),
  ('COR0000001', 901, 'CLM0000902', 903, 901, '2026-06-03', 1000), ('COR0000001', 901, 'CLM0000902', 901, 901, '2026-06-20', 50);
-INSERT INTO Trans_PendingTrades VALUES ('COR0000001', 'CLM0000901', 901, 901, '2026115', '2026-06-14', '2026-06-16', -30, -3150);
+INSERT INTO Trans_PendingTrades VALUES ('COR0000001', 'CLM0000901', 901, 901, '2026115', '2026-06-14', '2026-06-16', -30, -3150),
+ ('COR0000001', 'CLM0000902', 902, 901, '2026116', '2026-06-15', '2026-06-17', 10, 2500);
 INSERT INTO Trans_DPHolding VALUES
  ('CLM0000901', 'NSDL', 'IN30000010000901', 'INE000C01903', '2026-06-10', 150), ('CLM0000901', 'NSDL', 'IN30000010000901', 'INE000C01903', '2026-06-12', 200),
  ('CLM0000902', 'CDSL', '1200000000000902', 'INE000B01902', '2026-06-12', 4);
