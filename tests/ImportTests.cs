@@ -69,4 +69,16 @@ public class ImportTests
         Assert.Equal("IMPINV601 irn601abc 112610000601 2026-05-05 10:15:00|IMPINV602 irn602abc 112610000602 2026-05-05 10:16:00",
             string.Join("|", rows.Select(r => string.Join(" ", r))));
     }
+
+    [Fact]
+    public void A_short_line_or_an_unparsed_AckDate_changes_no_invoice_answers_ERROR_and_leaves_no_copy()
+    {
+        foreach (var file in new[] { "imp_einvoice_ack_short.csv", "imp_einvoice_ack_baddate.csv" })
+        {
+            Assert.Contains("alert('ERROR: the file " + file + " could not be read')", Upload("admin", "admin", Ack, file));
+            Assert.Empty(Site.Query("select 1 from Trans_Invoices where Invoices_IRN like 'irnBAD%'"));
+            Assert.False(File.Exists(Path.Combine(Data, "../../ExportFiles/Upload", file)));
+            Assert.False(File.Exists("/tmp/crm-sqlupload/" + file));
+        }
+    }
 }

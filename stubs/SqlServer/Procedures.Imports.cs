@@ -104,14 +104,19 @@ public static partial class Procedures
 
     // Acknowledgement file: InvoiceNo, IRN, AckNo, AckDate (yyyy-MM-dd HH:mm:ss). Stores them on the
     // invoices of @Segment. Table 0: a message with the count; table 1: the rows of unknown invoices.
+    // A file with a short line or an AckDate that does not parse changes nothing and answers ERROR.
     public static IEnumerable<DataTable> Import_eInvoiceAck(Db db, Args a)
     {
         var missing = new DataTable();
         foreach (var c in new[] { "InvoiceNo", "IRN", "AckNo", "AckDate" }) missing.Columns.Add(c);
+        List<string[]> acks;
+        try { acks = File.ReadLines(a.Str("FilePath")).Skip(1).Where(l => l.Trim() != "").Select(l => l.Split(',').Select(s => s.Trim()).ToArray()).ToList(); }
+        catch (Exception) { acks = null; }
+        if (acks == null || acks.Any(f => f.Length < 4 || Db.ParseDate(f[3]) == null))
+            return new[] { ImportMessage("ERROR: the file " + Path.GetFileName(a.Str("FilePath")) + " could not be read"), missing };
         int updated = 0;
-        foreach (var line in File.ReadLines(a.Str("FilePath")).Skip(1).Where(l => l.Trim() != ""))
+        foreach (var f in acks)
         {
-            var f = line.Split(',').Select(s => s.Trim()).ToArray();
             if (db.Exec("update Trans_Invoices set Invoices_IRN=@irn, Invoices_AckNo=@ack, Invoices_AckDate=@d, Invoices_ModifyUser=@u " +
                     "where Invoices_Number=@no and Invoices_SegmentID=@seg",
                     ("@irn", f[1]), ("@ack", f[2]), ("@d", Db.ParseDate(f[3])), ("@u", a.Str("ModifyUser")), ("@no", f[0]), ("@seg", a.Str("Segment"))) > 0)
