@@ -6,6 +6,10 @@ using System.Globalization;
 
 public static partial class Procedures
 {
+    // The trimmed fields of a CSV file's non-empty lines after its header line.
+    static List<string[]> ReadCsv(string path) =>
+        File.ReadLines(path).Skip(1).Where(l => l.Trim() != "").Select(l => l.Split(',').Select(s => s.Trim()).ToArray()).ToList();
+
     // Trade file: TradeDate (yyyy-MM-dd), ClientCode, ScripCode, BuySell (B/S), Quantity, Price.
     static DataTable ReadTradeFile(string path)
     {
@@ -15,11 +19,8 @@ public static partial class Procedures
         t.Columns.Add("Quantity", typeof(decimal));
         t.Columns.Add("Price", typeof(decimal));
         var inv = CultureInfo.InvariantCulture;
-        foreach (var line in File.ReadLines(path).Skip(1).Where(l => l.Trim() != ""))
-        {
-            var f = line.Split(',').Select(s => s.Trim()).ToArray();
+        foreach (var f in ReadCsv(path))
             t.Rows.Add(DateTime.ParseExact(f[0], "yyyy-MM-dd", inv), f[1], f[2], f[3].ToUpperInvariant(), decimal.Parse(f[4], inv), decimal.Parse(f[5], inv));
-        }
         return t;
     }
 
@@ -110,7 +111,7 @@ public static partial class Procedures
         var missing = new DataTable();
         foreach (var c in new[] { "InvoiceNo", "IRN", "AckNo", "AckDate" }) missing.Columns.Add(c);
         List<string[]> acks;
-        try { acks = File.ReadLines(a.Str("FilePath")).Skip(1).Where(l => l.Trim() != "").Select(l => l.Split(',').Select(s => s.Trim()).ToArray()).ToList(); }
+        try { acks = ReadCsv(a.Str("FilePath")); }
         catch (Exception) { acks = null; }
         if (acks == null || acks.Any(f => f.Length < 4 || Db.ParseDate(f[3]) == null))
             return new[] { ImportMessage("ERROR: the file " + Path.GetFileName(a.Str("FilePath")) + " could not be read"), missing };
