@@ -17,7 +17,7 @@ public partial class management_ISINPopUp : System.Web.UI.Page
     protected string Id;
     protected void Page_PreInit(object sender, EventArgs e)
     {
-        if (!(IsPostBack))
+        if (!(IsPostBack) || Session["userid"] == null)
         {
             string PageTitle = HttpContext.Current.Request.Url.ToString();
             oDBEngine.Call_CheckPageaccessebility(PageTitle);

@@ -21,7 +21,7 @@ public partial class management_Transaction_Reconciliation_CM : System.Web.UI.Pa
     public string FilePathN, dpId, benId, version;
     protected void Page_PreInit(object sender, EventArgs e)
     {
-        if (!IsPostBack)
+        if (!IsPostBack || Session["userid"] == null)
         {
             string url = System.Web.HttpContext.Current.Request.Url.ToString();
             oDBEngine.Call_CheckPageaccessebility(url);
@@ -31,7 +31,7 @@ public partial class management_Transaction_Reconciliation_CM : System.Web.UI.Pa
     protected void Page_Load(object sender, EventArgs e)
     {
 
-        FilePathN = Server.UrlDecode(Request.QueryString["FilePathN"]);
+        FilePathN = System.IO.Path.Combine(ConfigurationManager.AppSettings["SaveCSVsql"], System.IO.Path.GetFileName(Server.UrlDecode(Request.QueryString["FilePathN"])));
         dpId = Server.UrlDecode(Request.QueryString["dpId"]);
         benId = Server.UrlDecode(Request.QueryString["benId"]);
         version = Server.UrlDecode(Request.QueryString["version"]);
