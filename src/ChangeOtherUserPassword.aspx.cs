@@ -27,6 +27,7 @@ public partial class management_ChangeOtherUserPassword : System.Web.UI.Page
     }
     protected void BtnSave_Click(object sender, EventArgs e)
     {
+        oDBEngine.Call_CheckPageaccessebility(Request.Url.ToString());
         oDBEngine.SetFieldValue("tbl_master_user", "user_password='" + TxtNewPassword.Text.Replace("'", "''") + "'", " user_id='" + txtLoginUser_hidden.Value.ToString().Replace("'", "''") + "'");
         this.Page.ClientScript.RegisterStartupScript(this.GetType(), "JScript", "<script>alert('Changed Successfully !!')</script>");
         TxtConfirmPassword.Text = "";

@@ -47,6 +47,22 @@ public class PasswordTests
         Assert.DoesNotContain("SignOff();", user.Html);
     }
 
+    // The page's right is checked again on saving: a save posted after the session has ended, or
+    // by a user whose group has no right to the page, changes no password.
+    [Fact]
+    public void Saving_signed_out_or_without_the_pages_right_changes_no_password()
+    {
+        var site = new Site();
+        site.SignIn("norights", "none", Page);
+        var signedOut = new Site { Url = site.Url, Html = site.Html };
+        var save = new Dictionary<string, string> { ["txtLoginUser_hidden"] = "301", ["TxtNewPassword"] = "taken", ["TxtConfirmPassword"] = "taken", ["BtnSave"] = "Save" };
+        site.PostBack("", save);
+        Assert.Equal(System.Net.HttpStatusCode.Forbidden, site.Response.StatusCode);
+        signedOut.PostBack("", save);
+        Assert.Contains("stubs/SignIn.aspx?ReturnUrl=", signedOut.Url);
+        Assert.Empty(Site.Query("select 1 from tbl_master_user where user_password = 'taken'"));
+    }
+
     [Fact]
     public void Opening_the_page_signed_out_signs_off_to_the_sign_in_page()
     {
