@@ -69,9 +69,15 @@ public partial class management_Frm_OCBCTRADES : System.Web.UI.Page
 
       protected void BtnSave_Click(object sender, EventArgs e)
       {
+          string targetPath = string.Empty;
           try
           {
               string FileExtensons = Path.GetExtension(OFDSelectFile.FileName);
+              if (FileExtensons.ToLower() != ".csv")
+              {
+                  Page.ClientScript.RegisterStartupScript(GetType(), "JScript13", "<script language='javascript'>alert('Choose a CSV file.');</script>");
+                  return;
+              }
               string FileNamespath = Path.GetFullPath(OFDSelectFile.PostedFile.FileName);
               string FileNamesWithoutExt = Path.GetFileName(OFDSelectFile.PostedFile.FileName);
 
@@ -81,7 +87,7 @@ public partial class management_Frm_OCBCTRADES : System.Web.UI.Page
               OFDSelectFile.PostedFile.SaveAs(UploadPath);
 
               FileInfo FF = new FileInfo(UploadPath);
-              string targetPath = Path.Combine(ConfigurationManager.AppSettings["SaveCSVsql"], FileNamesWithoutExt);
+              targetPath = Path.Combine(ConfigurationManager.AppSettings["SaveCSVsql"], FileNamesWithoutExt);
               FFIXCSV = new FileInfo(UploadPath);
               string[] InputName = new string[8];
               string spName = string.Empty;
@@ -160,7 +166,7 @@ public partial class management_Frm_OCBCTRADES : System.Web.UI.Page
                       if (oGenericMethod.CallGeneric_ScalerFunction_Int("GetGlobalSettingsValue", Session["UserSegID"].ToString() + "~" + "GS_DEBUGSTATE") == 1)
                       {
                           string TimeString = dbengine.GetDate().ToString("yyyyMMddHHmmss");
-                          string ExportFileName = "../ExportFiles/ServerDebugging/" + "Import_Galaxy_Trades" + TimeString + ".txt";
+                          string ExportFileName = "../ExportFiles/ServerDebugging/" + spName + TimeString + ".txt";
                           oGenericMethod.WriteFile(oGenericStoreProcedure.PrepareExecuteSpContent(InputName, spName), ExportFileName, false);
                       }
                       if (delete == "N")
@@ -171,7 +177,7 @@ public partial class management_Frm_OCBCTRADES : System.Web.UI.Page
                               {
                                   if (ds.Tables[0].Rows[0][0].ToString().ToUpper().Contains("LOCKED") || ds.Tables[0].Rows[0][0].ToString().ToUpper().Contains("EXPIRED") || ds.Tables[0].Rows[0][0].ToString().ToUpper().Contains("ERROR"))
                                   {
-                                      Page.ClientScript.RegisterStartupScript(GetType(), "JScript14", "<script language='javascript'>alert('" + ds.Tables[0].Rows[0][0].ToString() + "');</script>");
+                                      Page.ClientScript.RegisterStartupScript(GetType(), "JScript14", "<script language='javascript'>alert('" + HttpUtility.JavaScriptStringEncode(ds.Tables[0].Rows[0][0].ToString()) + "');</script>");
                                   }
                                   else
                                   {
@@ -199,29 +205,29 @@ public partial class management_Frm_OCBCTRADES : System.Web.UI.Page
                       {
                           if (ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 0)
                           {
-                              Page.ClientScript.RegisterStartupScript(GetType(), "JScript18", "<script language='javascript'>alert('" + ds.Tables[0].Rows[0][0].ToString() + "');</script>");
+                              Page.ClientScript.RegisterStartupScript(GetType(), "JScript18", "<script language='javascript'>alert('" + HttpUtility.JavaScriptStringEncode(ds.Tables[0].Rows[0][0].ToString()) + "');</script>");
                           }
                       }
-                  }
-
-                  if (File.Exists(UploadPath))
-                  {
-                      File.Delete(UploadPath);
-                  }
-                  if (File.Exists(targetPath))
-                  {
-
-                      File.Delete(targetPath);
                   }
 
               }
 
           }
-          catch (Exception)
+          catch (Exception ex)
           {
+              Page.ClientScript.RegisterStartupScript(GetType(), "JScript19", "<script language='javascript'>alert('" + HttpUtility.JavaScriptStringEncode("ERROR: " + ex.Message) + "');</script>");
+          }
+          finally
+          {
+              if (File.Exists(UploadPath))
+              {
+                  File.Delete(UploadPath);
+              }
+              if (File.Exists(targetPath))
+              {
 
-
-
+                  File.Delete(targetPath);
+              }
           }
 
       }

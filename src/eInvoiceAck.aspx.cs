@@ -41,7 +41,7 @@ public partial class management_Import_eInvoiceAck : System.Web.UI.Page
     }
     protected void BtnSave_Click(object sender, EventArgs e)
     {
-        string path = string.Empty;
+        string path = string.Empty, sPath = string.Empty;
         oGenericMethod = new GenericMethod();
         oGenericStoreProcedure = new GenericStoreProcedure();
         try
@@ -49,6 +49,11 @@ public partial class management_Import_eInvoiceAck : System.Web.UI.Page
 
 
             string strFileType = Path.GetExtension(OFDSelectFile.FileName).ToString().ToLower();
+            if (strFileType != ".csv")
+            {
+                Page.ClientScript.RegisterStartupScript(GetType(), "JScript13", "<script language='javascript'>alert('Choose a CSV file.');</script>");
+                return;
+            }
             string strFilePath = Path.GetFullPath(OFDSelectFile.PostedFile.FileName);
 
             FilePath = Path.GetFileName(OFDSelectFile.PostedFile.FileName);
@@ -57,7 +62,7 @@ public partial class management_Import_eInvoiceAck : System.Web.UI.Page
             OFDSelectFile.PostedFile.SaveAs(path);
 
             FileInfo oFileInfo = new FileInfo(path);
-            string sPath = System.IO.Path.Combine(ConfigurationManager.AppSettings["SaveCSVsql"], FilePath);
+            sPath = System.IO.Path.Combine(ConfigurationManager.AppSettings["SaveCSVsql"], FilePath);
             FileInfo oFileInfo1 = new FileInfo(path);
 
 
@@ -92,7 +97,7 @@ public partial class management_Import_eInvoiceAck : System.Web.UI.Page
                     {
                         if (ds.Tables[0].Rows.Count > 0)
                         {
-                            Page.ClientScript.RegisterStartupScript(GetType(), "JScript14", "<script language='javascript'>alert('" + ds.Tables[0].Rows[0][0].ToString() + "');</script>");
+                            Page.ClientScript.RegisterStartupScript(GetType(), "JScript14", "<script language='javascript'>alert('" + HttpUtility.JavaScriptStringEncode(ds.Tables[0].Rows[0][0].ToString()) + "');</script>");
                         }
                         if (ds.Tables[1].Rows.Count > 0)
                         {
@@ -102,19 +107,22 @@ public partial class management_Import_eInvoiceAck : System.Web.UI.Page
                         }
                     }
                 }
-
-                if (File.Exists(path))
-                {
-                    File.Delete(path);
-                }
-                if (File.Exists(sPath))
-                {
-                    File.Delete(sPath);
-                }
             }
         }
         catch (System.Exception ex)
         {
+            Page.ClientScript.RegisterStartupScript(GetType(), "JScript18", "<script language='javascript'>alert('" + HttpUtility.JavaScriptStringEncode("ERROR: " + ex.Message) + "');</script>");
+        }
+        finally
+        {
+            if (File.Exists(path))
+            {
+                File.Delete(path);
+            }
+            if (File.Exists(sPath))
+            {
+                File.Delete(sPath);
+            }
         }
     }
 

@@ -9,12 +9,12 @@ public class ImportTests
     static readonly string Data = Path.Combine(Path.GetDirectoryName(typeof(Site).Assembly.Location), "../../../data/");
 
     // Signs in, opens the page and uploads the file from tests/data (fileType: 0 OCBC, 1 Galaxy).
-    static string Upload(string login, string password, string page, string file, string fileType = "0")
+    static string Upload(string login, string password, string page, string file, string fileType = "0", byte[] content = null)
     {
         var site = new Site();
         site.SignIn(login, password, page);
         return site.PostBack("", new() { ["ComboChooseFile"] = fileType, ["BtnSave"] = "Import" }, "",
-            new() { ["OFDSelectFile"] = (file, File.ReadAllBytes(Data + file)) });
+            new() { ["OFDSelectFile"] = (file, content ?? File.ReadAllBytes(Data + file)) });
     }
 
     static string Grid(string html, string id) => new HtmlParser().ParseDocument(html).GetElementById(id).TextContent;
@@ -52,7 +52,7 @@ public class ImportTests
         string dir = Path.Combine(Data, "../../ExportFiles/ServerDebugging");
         var before = Directory.GetFiles(dir);
         Upload("impdebug", "imp", Trades, "imp_galaxy.csv", "1");
-        string dump = Directory.GetFiles(dir, "Import_Galaxy_Trades*.txt").Except(before).Single();
+        string dump = Directory.GetFiles(dir, "Import_OpeningTrades_Galaxy*.txt").Except(before).Single();
         Assert.Equal("EXEC Import_OpeningTrades_Galaxy @FilePath='/tmp/crm-sqlupload/imp_galaxy.csv', @CompanyID='COR0000001', @SegmentID='600', @ModifyUser='600'",
             File.ReadAllText(dump));
         File.Delete(dump);
@@ -68,6 +68,19 @@ public class ImportTests
         var rows = Site.Query("select Invoices_Number, Invoices_IRN, Invoices_AckNo, Invoices_AckDate from Trans_Invoices where Invoices_Number like 'IMPINV6%' order by 1");
         Assert.Equal("IMPINV601 irn601abc 112610000601 2026-05-05 10:15:00|IMPINV602 irn602abc 112610000602 2026-05-05 10:16:00",
             string.Join("|", rows.Select(r => string.Join(" ", r))));
+    }
+
+    // A file that is not a CSV, or none at all, is refused with a message before anything is saved.
+    [Fact]
+    public void Both_imports_refuse_a_file_that_is_not_a_csv_or_no_file()
+    {
+        foreach (var page in new[] { Trades, Ack })
+        {
+            Assert.Contains("alert('Choose a CSV file.')", Upload("admin", "admin", page, "imp_notes.txt", "0", new byte[] { 65 }));
+            var site = new Site();
+            site.SignIn("admin", "admin", page);
+            Assert.Contains("alert('Choose a CSV file.')", site.PostBack("", new() { ["BtnSave"] = "Import" }));
+        }
     }
 
     [Fact]
