@@ -132,15 +132,16 @@ public partial class Reports_MarginStocksIORegister : System.Web.UI.Page, System
 
     #endregion
 
-    private static DataSet ds = new System.Data.DataSet();
-    private static DataTable distinctclient = new DataTable();
+    // Each user's report and selections, kept in the session so that the next postback or callback sees them.
+    private DataSet ds { get { return (DataSet)(Session["MarginStocks.ds"] ?? (Session["MarginStocks.ds"] = new System.Data.DataSet())); } }
+    private DataTable distinctclient { get { return (DataTable)Session["MarginStocks.distinctclient"] ?? new DataTable(); } set { Session["MarginStocks.distinctclient"] = value; } }
     DataTable dtEmail = new DataTable();
-    private static string Scrip = null;
-    private static string Segment = null;
-    private static string SubClients = "";
-    private static string Clients = null;
-    private static string Group = null;
-    private static string Branch = null;
+    private string Scrip { get { return (string)Session["MarginStocks.Scrip"]; } set { Session["MarginStocks.Scrip"] = value; } }
+    private string Segment { get { return (string)Session["MarginStocks.Segment"]; } set { Session["MarginStocks.Segment"] = value; } }
+    private string SubClients { get { return (string)Session["MarginStocks.SubClients"] ?? ""; } set { Session["MarginStocks.SubClients"] = value; } }
+    private string Clients { get { return (string)Session["MarginStocks.Clients"]; } set { Session["MarginStocks.Clients"] = value; } }
+    private string Group { get { return (string)Session["MarginStocks.Group"]; } set { Session["MarginStocks.Group"] = value; } }
+    private string Branch { get { return (string)Session["MarginStocks.Branch"]; } set { Session["MarginStocks.Branch"] = value; } }
     string footerTxt = "";
     string EmailHtmal = "";
 
@@ -168,7 +169,7 @@ public partial class Reports_MarginStocksIORegister : System.Web.UI.Page, System
 
     protected void Page_PreInit(object sender, EventArgs e)
     {
-        if (!IsPostBack)
+        if (!IsPostBack || Session["userid"] == null)
         {
             String pagename = HttpContext.Current.Request.Url.ToString();
             oDBEngine.Call_CheckPageaccessebility(pagename);
@@ -230,6 +231,7 @@ public partial class Reports_MarginStocksIORegister : System.Web.UI.Page, System
         DataTable dtSegment = new DataTable();
         if (rdbSegmentAll.Checked)
         {
+            Segment = null;
             dtSegment = oDBEngine.GetDataTable("(select A.EXCH_INTERNALID AS SEGMENTID ,isnull((TME.EXH_ShortName + '-' + A.EXCH_SEGMENTID),exch_membershipType) AS EXCHANGENAME from (SELECT TMCE.* FROM TBL_MASTER_COMPANYEXCHANGE AS TMCE WHERE  TMCE.EXCH_COMPID='" + Session["LastCompany"].ToString() + "' ) AS A LEFT OUTER JOIN   TBL_MASTER_EXCHANGE AS TME ON TME.EXH_CNTID=A.EXCH_EXCHID)as TAB", "SEGMENTID,EXCHANGENAME", null);
             if (dtSegment.Rows.Count > 0)
             {
@@ -1717,70 +1719,70 @@ public partial class Reports_MarginStocksIORegister : System.Web.UI.Page, System
 
                     }
                 }
-                DataView holding = new DataView();
-                holding = ds.Tables[4].DefaultView;
-                holding.RowFilter = "client ='" + vclient + "'";
-                System.Data.DataTable holdingonly = new DataTable();
-                holdingonly = holding.ToTable();
-                if (holdingonly.Rows.Count > 0)
-                {
-                    if (client != holdingonly.Rows[0]["client"].ToString() && salepurclient != holdingonly.Rows[0]["client"].ToString() && depositoryclient != holdingonly.Rows[0]["client"].ToString())// ---------Check for Client Name
-                    {
-                        row = alldataExport.NewRow();
-                        row["Type"] = holdingonly.Rows[0]["clientname"].ToString();
-                        row["Scrip"] = "Test";
-                        alldataExport.Rows.Add(row);
-                    }
-                    depositoryclient = holdingonly.Rows[0]["client"].ToString();//     ----------------For Checking for Client.
-                    for (int j = 0; j < holdingonly.Rows.Count; j++)
-                    {
-                        row = alldataExport.NewRow();
-                        row["Type"] = "DP Holding";
-                        if (holdingonly.Rows[j]["Scrip"].ToString() != "")
-                        {
-                            row["Scrip"] = holdingonly.Rows[j]["Scrip"].ToString();
-                        }
-                        if (holdingonly.Rows[j]["segmentname"].ToString() != "")
-                        {
-                            row["Segment"] = holdingonly.Rows[j]["segmentname"].ToString();
-                        }
-                        if (holdingonly.Rows[j]["ISINNo"].ToString() != "")
-                        {
-                            row["ISIN"] = holdingonly.Rows[j]["ISINNo"].ToString();
-                        }
-                        if (holdingonly.Rows[j]["benaccno"].ToString() != "")
-                        {
-                            row["Account Name"] = holdingonly.Rows[j]["benaccno"].ToString();
-                        }
-                        if (holdingonly.Rows[j]["Free"].ToString() != "")
-                        {
-                            row["Quantity"] = oconverter.formatmoneyinUs(Convert.ToDecimal(holdingonly.Rows[j]["Free"]));
-                        }
-                        if (holdingonly.Rows[j]["closeprice"].ToString() != "")
-                        {
-                            row["Rate"] = oconverter.formatmoneyinUs(Convert.ToDecimal(holdingonly.Rows[j]["closeprice"]));
-                        }
-                        if (holdingonly.Rows[j]["haircut"].ToString() != "")
-                        {
-                            row["Haircut (%)"] = oconverter.formatmoneyinUs(Convert.ToDecimal(holdingonly.Rows[j]["haircut"]));
-                        }
-                        if (holdingonly.Rows[j]["ISINValue"].ToString() != "")
-                        {
-                            row["Value"] = oconverter.formatmoneyinUs(Convert.ToDecimal(holdingonly.Rows[j]["ISINValue"]));
-                            value1 = value1 + Convert.ToDecimal(holdingonly.Rows[j]["ISINValue"].ToString());
-                        }
-                        alldataExport.Rows.Add(row);
-                    }
-                }
-                if (value1 != new decimal(0))
+            }
+            DataView holding = new DataView();
+            holding = ds.Tables[4].DefaultView;
+            holding.RowFilter = "client ='" + vclient + "'";
+            System.Data.DataTable holdingonly = new DataTable();
+            holdingonly = holding.ToTable();
+            if (holdingonly.Rows.Count > 0)
+            {
+                if (client != holdingonly.Rows[0]["client"].ToString() && salepurclient != holdingonly.Rows[0]["client"].ToString() && depositoryclient != holdingonly.Rows[0]["client"].ToString())// ---------Check for Client Name
                 {
                     row = alldataExport.NewRow();
-                    row["Type"] = "Total";
-                    row["Value"] = oconverter.getFormattedvaluewithoriginalsign(Convert.ToDecimal(value1));
+                    row["Type"] = holdingonly.Rows[0]["clientname"].ToString();
+                    row["Scrip"] = "Test";
                     alldataExport.Rows.Add(row);
                 }
-                sale1 = sale1 + value1;
+                depositoryclient = holdingonly.Rows[0]["client"].ToString();//     ----------------For Checking for Client.
+                for (int j = 0; j < holdingonly.Rows.Count; j++)
+                {
+                    row = alldataExport.NewRow();
+                    row["Type"] = "DP Holding";
+                    if (holdingonly.Rows[j]["Scrip"].ToString() != "")
+                    {
+                        row["Scrip"] = holdingonly.Rows[j]["Scrip"].ToString();
+                    }
+                    if (holdingonly.Rows[j]["segmentname"].ToString() != "")
+                    {
+                        row["Segment"] = holdingonly.Rows[j]["segmentname"].ToString();
+                    }
+                    if (holdingonly.Rows[j]["ISINNo"].ToString() != "")
+                    {
+                        row["ISIN"] = holdingonly.Rows[j]["ISINNo"].ToString();
+                    }
+                    if (holdingonly.Rows[j]["benaccno"].ToString() != "")
+                    {
+                        row["Account Name"] = holdingonly.Rows[j]["benaccno"].ToString();
+                    }
+                    if (holdingonly.Rows[j]["Free"].ToString() != "")
+                    {
+                        row["Quantity"] = oconverter.formatmoneyinUs(Convert.ToDecimal(holdingonly.Rows[j]["Free"]));
+                    }
+                    if (holdingonly.Rows[j]["closeprice"].ToString() != "")
+                    {
+                        row["Rate"] = oconverter.formatmoneyinUs(Convert.ToDecimal(holdingonly.Rows[j]["closeprice"]));
+                    }
+                    if (holdingonly.Rows[j]["haircut"].ToString() != "")
+                    {
+                        row["Haircut (%)"] = oconverter.formatmoneyinUs(Convert.ToDecimal(holdingonly.Rows[j]["haircut"]));
+                    }
+                    if (holdingonly.Rows[j]["ISINValue"].ToString() != "")
+                    {
+                        row["Value"] = oconverter.formatmoneyinUs(Convert.ToDecimal(holdingonly.Rows[j]["ISINValue"]));
+                        value1 = value1 + Convert.ToDecimal(holdingonly.Rows[j]["ISINValue"].ToString());
+                    }
+                    alldataExport.Rows.Add(row);
+                }
             }
+            if (value1 != new decimal(0))
+            {
+                row = alldataExport.NewRow();
+                row["Type"] = "Total";
+                row["Value"] = oconverter.getFormattedvaluewithoriginalsign(Convert.ToDecimal(value1));
+                alldataExport.Rows.Add(row);
+            }
+            sale1 = sale1 + value1;
             if (chkledgerbaln.Checked)
             {
                 System.Data.DataView ledger = new DataView();

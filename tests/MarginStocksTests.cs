@@ -36,10 +36,16 @@ public class MarginStocksTests
         Assert.Contains(Net.Replace("&nbsp;", "") + "</td><td align=\"right\">1,080</td><td>&nbsp;</td><td>&nbsp;</td><td align=\"right\">20,265.60</td>", site.Html);
     }
 
+    // Another user's register, shown in between, leaves this user's pages as they were; a page
+    // asked for after the session has ended goes to the sign-in page.
     [Fact]
     public void Next_and_last_page_to_the_other_client()
     {
         var site = Show(All());
+        Show(new() { ["ddlreporttype"] = "3" });
+        var signedOut = new Site { Url = site.Url, Html = site.Html };
+        signedOut.PostBack("ASPxNext");
+        Assert.Contains("stubs/SignIn.aspx?ReturnUrl=", signedOut.Url);
         site.PostBack("ASPxNext");
         Assert.Contains("Bina Das", site.Html);
         Assert.Contains(Net + "13,297.20", site.Html);
