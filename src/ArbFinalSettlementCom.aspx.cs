@@ -214,18 +214,20 @@ public partial class management_ArbFinalSettlementCom : System.Web.UI.Page
         String strconnectionstring = 
 
         System.Configuration.ConfigurationManager.AppSettings["DBConnectionDefault"];
-        SqlConnection _conn = new SqlConnection(strconnectionstring);
-        _conn.Open();
-        SqlCommand _cmd = new SqlCommand("[Process_ArbPLFinalSettlementCOM]", _conn);
-        _cmd.CommandType = CommandType.StoredProcedure;
-        _cmd.Parameters.AddWithValue("@FinalSett", Strxml);
-        _cmd.Parameters.AddWithValue("@Companyid", Session["LastCompany"].ToString().Trim());
-        _cmd.Parameters.AddWithValue("@FinYear", Session["LastFinYear"].ToString().Trim());
-        _cmd.Parameters.AddWithValue("@Cycleid", DdlCycle.SelectedItem.Value.ToString().Trim());
-        _cmd.Parameters.AddWithValue("@Useid", Session["userid"].ToString().Trim());
-        _cmd.Parameters.AddWithValue("@Segmantid", Session["usersegid"].ToString().Trim());
-        _cmd.ExecuteNonQuery();
-        _conn.Close();
+        using (SqlConnection _conn = new SqlConnection(strconnectionstring))
+        {
+            _conn.Open();
+            SqlCommand _cmd = new SqlCommand("[Process_ArbPLFinalSettlementCOM]", _conn);
+            _cmd.CommandType = CommandType.StoredProcedure;
+            _cmd.Parameters.AddWithValue("@FinalSett", Strxml);
+            _cmd.Parameters.AddWithValue("@Companyid", Session["LastCompany"].ToString().Trim());
+            _cmd.Parameters.AddWithValue("@FinYear", Session["LastFinYear"].ToString().Trim());
+            _cmd.Parameters.AddWithValue("@Cycleid", DdlCycle.SelectedItem.Value.ToString().Trim());
+            _cmd.Parameters.AddWithValue("@Useid", Session["userid"].ToString().Trim());
+            _cmd.Parameters.AddWithValue("@Segmantid", Session["usersegid"].ToString().Trim());
+            _cmd.ExecuteNonQuery();
+            _conn.Close();
+        }
         ScriptManager.RegisterStartupScript(this, GetType(), "fnAlert", "fnAlert('4','1');", true);
     }
 

@@ -92,7 +92,10 @@ public partial class management_subbrkgsetup2 : System.Web.UI.Page
             if (txtGroupName_hidden.Value != "")
             {
                 string[,] result = oDBEngine.GetFieldValue("config_subbrokeragemain", "top 1 subbrokeragemain_ID", " ltrim(rtrim(subbrokeragemain_contactid))='" + txtGroupName_hidden.Value.Trim().Replace("'", "''") + "' and subbrokeragemain_CompanyID='" + Session["LastCompany"].ToString().Replace("'", "''") + "' and subbrokeragemain_Segment='" + Session["usersegid"].ToString().Replace("'", "''") + "'", 1, " subbrokeragemain_CreateDateTime desc");
-                Page.ClientScript.RegisterStartupScript(GetType(), "JS", "<script language='javascript'>FillValues('" + JsEncode(result[0, 0].ToString()) + "','" + JsEncode(Request.QueryString["clientid"].ToString()) + "','" + JsEncode(Request.QueryString["clientname"].ToString()) + "','" + JsEncode(Request.QueryString["Addurl"].ToString()) + "','otherclient');</script>");
+                if (result[0, 0] != "n")
+                {
+                    Page.ClientScript.RegisterStartupScript(GetType(), "JS", "<script language='javascript'>FillValues('" + JsEncode(result[0, 0].ToString()) + "','" + JsEncode(Request.QueryString["clientid"].ToString()) + "','" + JsEncode(Request.QueryString["clientname"].ToString()) + "','" + JsEncode(Request.QueryString["Addurl"].ToString()) + "','otherclient');</script>");
+                }
             }
             else
             {

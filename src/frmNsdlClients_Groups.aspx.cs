@@ -80,13 +80,13 @@ public partial class management_frmNsdlClients_Groups : System.Web.UI.Page
                     TableCell TblCell = new TableCell();
                     TableCell TblCell1 = new TableCell();
                     TableRow TblRow = new TableRow();
-                    TblCell1.HorizontalAlign.Equals("Right");
+                    TblCell1.HorizontalAlign = HorizontalAlign.Right;
                     TblCell1.Controls.Add(chkbx);
                     TblRow.Cells.Add(TblCell1);
-                    TblCell.HorizontalAlign.Equals("Right");
+                    TblCell.HorizontalAlign = HorizontalAlign.Right;
                     TblCell.Controls.Add(lbl);
                     TblRow.Cells.Add(TblCell);
-                    TblCellr.HorizontalAlign.Equals("Left");
+                    TblCellr.HorizontalAlign = HorizontalAlign.Left;
                     TblCellr.Controls.Add(ddl);
                     TblRow.Cells.Add(TblCellr);
 

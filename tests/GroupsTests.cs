@@ -20,6 +20,9 @@ public class GroupsTests
         site.PostBack("", new() { ["from"] = "radDeft", ["txtGroupName_hidden"] = "CLN5000012", ["btnOk"] = "OK" });
         Assert.Contains("FillValues('502" + Back + "otherclient');", site.Html);
         site.Get(Popup);
+        site.PostBack("", new() { ["from"] = "radDeft", ["txtGroupName_hidden"] = "CLN5000013", ["btnOk"] = "OK" });
+        Assert.DoesNotContain("FillValues('", site.Html);
+        site.Get(Popup);
         site.PostBack("", new() { ["btnCancel"] = "Cancel" });
         Assert.Contains("FillValues('0" + Back + "sameclient');", site.Html);
     }
