@@ -213,9 +213,9 @@ public partial class management_Frm_OCBCTRADES : System.Web.UI.Page
               }
 
           }
-          catch (Exception ex)
+          catch (Exception)
           {
-              Page.ClientScript.RegisterStartupScript(GetType(), "JScript19", "<script language='javascript'>alert('" + HttpUtility.JavaScriptStringEncode("ERROR: " + ex.Message) + "');</script>");
+              Page.ClientScript.RegisterStartupScript(GetType(), "JScript19", "<script language='javascript'>alert('ERROR: the file could not be imported.');</script>");
           }
           finally
           {

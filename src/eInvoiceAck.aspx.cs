@@ -111,7 +111,7 @@ public partial class management_Import_eInvoiceAck : System.Web.UI.Page
         }
         catch (System.Exception ex)
         {
-            Page.ClientScript.RegisterStartupScript(GetType(), "JScript18", "<script language='javascript'>alert('" + HttpUtility.JavaScriptStringEncode("ERROR: " + ex.Message) + "');</script>");
+            Page.ClientScript.RegisterStartupScript(GetType(), "JScript18", "<script language='javascript'>alert('ERROR: the file could not be imported.');</script>");
         }
         finally
         {
